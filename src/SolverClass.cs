@@ -1,0 +1,803 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Collections.Concurrent;
+
+namespace Swarm_Intelligence
+{
+    /// <summary>
+    /// Every method here assumes SortedItems is grouped by Current_Node, so that one node's
+    /// outgoing arcs sit in consecutive rows. FindIndex on a node id lands on the first row of that
+    /// group.
+    /// </summary>
+    class SolverClass
+    {
+        /// <summary>
+        /// This holds the position in SortedItems during a walk. Each public walk resets it at the
+        /// start, so it carries no meaning between calls.
+        /// </summary>
+        private int index = 0;
+        /// <summary>
+        /// Builds a nearest-step tour. From the current node it takes the first listed arc that
+        /// leads to an unvisited node, then returns to node 0 to close the loop.
+        /// </summary>
+        public double GreedyAlgorithm(List<DistanceList> SortedItems)
+        {
+            List<int> Nodes_Visited = new List<int>();
+            double total_tour_length = 0;
+            // Despite its name, last_distance holds a node id: the target of the most recently
+            // taken arc. The closing leg is looked up from that node.
+            int last_distance = 0; int next;
+            int  enc_Index = 0;
+            index = 0;
+            // Bounding the loop by the row count caps the walk, even if the jumps between groups
+            // never push index past the end.
+            for (int i = 0; i < SortedItems.Count; i++)
+            {
+                if (index < SortedItems.Count)
+                {
+                    next = SortedItems[index].Next_Node;
+                    // A node is recorded as visited only when one of its arcs is taken. A target
+                    // that is already in the list makes the walk try the next row of the same
+                    // group.
+                    if (!Nodes_Visited.Contains(next) || Nodes_Visited.Count == 0)
+                    {
+                        last_distance = SortedItems[index].Next_Node;
+                        total_tour_length = total_tour_length + SortedItems[index].Distance;
+                        Nodes_Visited.Add(SortedItems[index].Current_Node);
+                        // Jumps to the first row of the chosen target's group. That makes the
+                        // target the new current node.
+                        index = SortedItems.FindIndex(x => x.Current_Node == next);
+                    }
+                    else
+                    {
+                        if (index < SortedItems.Count)
+                        {
+                            index++;
+                        }
+                    }
+                }
+                else
+                {
+                    // Once index has run past the last row, the walk is finished and only the
+                    // return leg is added.
+                    enc_Index = SortedItems.FindIndex(x => x.Current_Node == last_distance);
+
+                    for (int j = 0; j < SortedItems.Count; j++)
+                    {
+                        // The closing leg is the arc from the last reached node back to node 0. If
+                        // no such row exists, nothing is added.
+                        if ((SortedItems[j].Current_Node == last_distance) && (SortedItems[j].Next_Node == 0))
+                        {
+                            total_tour_length = total_tour_length + SortedItems[j].Distance;
+                        }
+                    }
+                    break;
+                }
+            }
+
+            return total_tour_length;
+        }
+        /// <summary>
+        /// Runs one ant from start. At each node it scores up to four consecutive rows as
+        /// (1/Distance)^beta times trail strength and follows the highest score. It adds 1/Distance
+        /// to that arc's deposit and may lower the stored best length.
+        /// </summary>
+        public void probDecision(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
+        {
+            List<int> Nodes_Visited = new List<int>();
+            // If start has no rows, FindIndex gives -1.
+            index = SortedItems.FindIndex(x => x.Current_Node == start);
+            int next; next = 0;
+            double ind_1 = 0, ind_Pheromone_1 = 0;
+            double ind_Deposit = 0;
+            double ind_1_1 = 0, ind_Pheromone_1_1 = 0;
+            double ind_Deposit1 = 0;
+            double ind_1_1_1 = 0, ind_Pheromone_1_1_1 = 0;
+            double ind_Deposit2 = 0;
+            double ind_1_1_1_1 = 0, ind_Pheromone_1_1_1_1 = 0;
+            double ind_Deposit3 = 0;
+            double temp_Value = 0;
+            double sum = 0;
+            int nodeIndex = 0;
+            double Current_Tour_Length = 0, firstfinalTour = 0;
+            int firstFinal = 0;
+
+            for (int i = 0; i < SortedItems.Count; i++)
+            {
+                if (index < SortedItems.Count)
+                {
+                    next = SortedItems[index].Next_Node;
+                    // The current node is added before the check. An arc pointing back to it
+                    // therefore counts as visited.
+                    Nodes_Visited.Add(SortedItems[index].Current_Node);
+                    if (!Nodes_Visited.Contains(SortedItems[index].Next_Node) || Nodes_Visited.Count == 0)
+                    {
+
+                        // The first candidate is only rescored while the following row still
+                        // belongs to the same node. Otherwise it keeps whatever value it held
+                        // before.
+                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node))
+                        {
+                            // Worked number: Distance 4, beta 2 and trail 0.5 give 0.25^2 * 0.5 =
+                            // 0.03125. LocalPheromoNeDeposit must already hold every arc key,
+                            // because the indexer throws on a missing key.
+                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
+                            ind_Deposit = 1 / (SortedItems[index].Distance);
+
+                        }
+                        else
+                        { }
+                        if (index + 2 < SortedItems.Count)
+                        {
+                            if (SortedItems[index + 1].Current_Node == SortedItems[index + 2].Current_Node)
+                            {
+                                ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                                // GetOrAdd creates a zero entry for the arc if it is absent, so
+                                // later updates and the fade step find the key.
+                                ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
+                                ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
+                            }
+                        }
+                        else
+                        {
+                            ind_1_1 = 0;
+                            ind_Pheromone_1_1 = 0;
+                            ind_Deposit1 = 0;
+                        }
+                        if (index + 3 < SortedItems.Count)
+                        {
+                            if (SortedItems[index + 2].Current_Node == SortedItems[index + 3].Current_Node)
+                            {
+                                ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                                ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
+                                ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
+                            }
+                        }
+                        else
+                        {
+                            ind_1_1_1 = 0;
+                            ind_Pheromone_1_1_1 = 0;
+                            ind_Deposit2 = 0;
+                        }
+                        // The fourth candidate is not checked for belonging to the same node as
+                        // the current row.
+                        if (index + 3 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
+                            ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
+                            ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1 = 0;
+                            ind_Deposit3 = 0;
+                        }
+
+                        // If every score is zero, the sum is zero and each prob becomes NaN. No
+                        // equality test below then matches, and the walk falls through to the
+                        // step-forward code.
+                        double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1;
+                        double prob1 = ind_1 / sum_1_1_1_1;
+                        double prob2 = ind_1_1 / sum_1_1_1_1;
+                        double prob3 = ind_1_1_1 / sum_1_1_1_1;
+                        double prob4 = ind_1_1_1_1 / sum_1_1_1_1;
+                        temp_Value = 0;
+                        temp_Value = prob1;
+                        if (prob2 > temp_Value) { temp_Value = prob2; }
+                        if (prob3 > temp_Value) { temp_Value = prob3; }
+                        if (prob4 > temp_Value) { temp_Value = prob4; }
+
+                        // Ties go to the earliest candidate, because the tests run in order and
+                        // each one ends with continue.
+                        if (prob1 == temp_Value)
+                        {
+                            // The deposit goes on the winning candidate's arc: it starts at
+                            // ind_Pheromone_1 if the key is new, and otherwise has 1/Distance
+                            // added to it. The length, the reached node and the jump below all use
+                            // the row at index.
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            // Moves to the first row of the node named by the row at index. This
+                            // happens whichever candidate won.
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob2 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 1].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit1);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob3 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 2].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit2);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob4 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 3].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit3);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                    }
+
+                    if (index < SortedItems.Count)
+                    {
+                        // Steps to the next row when no candidate was taken. If that row starts a
+                        // new node's group, the current node is out of options; it becomes the end
+                        // of the tour and the walk stops.
+                        index++;
+                        // The empty catch swallows the out-of-range read when index has just
+                        // reached Count. The loop then goes on with index at the end.
+                        try { if (SortedItems[index - 1].Current_Node != SortedItems[index].Current_Node) { firstFinal = SortedItems[index - 1].Current_Node; break; } } catch { }
+                    }
+                }
+                else
+                { }
+                // On every pass that reaches here, the last reached node is recorded as the tour's
+                // end. A break above skips this line and keeps the node set there.
+                firstFinal = nodeIndex;
+            }
+            for (int j = 0; j < SortedItems.Count; j++)
+            {
+                // The closing leg is the distance of the row from start to the end node. If
+                // several rows match, the last one wins; if none match, the leg is 0.
+                if (((SortedItems[j].Current_Node == start) && (SortedItems[j].Next_Node == firstFinal)))
+                {
+                    firstfinalTour = SortedItems[j].Distance;
+                }
+            }
+
+            Current_Tour_Length = firstfinalTour + sum;
+            // The key "Tour_length" must already exist, or the indexer throws. Its value is read
+            // once here, before the update.
+            temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
+
+            // The new length is stored only if it is no longer than the value read above. An
+            // update made by another ant between the read and this call is compared against the
+            // old snapshot, not the current value.
+            Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
+                  (k, v) => { if (Current_Tour_Length <= temp_Value) { return Current_Tour_Length; } else { return v; } });    //Update tour length
+        }
+
+        /// <summary>
+        /// Picks a start node. Random.Next excludes its upper bound, so the result lies in 0 ..
+        /// dimension-2. A dimension of 1 gives 0, and a dimension below 1 throws.
+        /// </summary>
+        public int randomNode(int dimension)
+        {
+            // A new Random is seeded from the clock on each call, so calls made close together can
+            // return the same node.
+            Random myRandom = new Random();
+            int lower = 0;
+            int upper = dimension - 1;
+            int node = myRandom.Next(lower, upper);
+            return node;
+        }
+        /// <summary>
+        /// Fades each arc's trail and adds the deposit gathered this round: new = (1 - evap_const)
+        /// * old + deposit. For example, evap_const 0.1, old 2 and deposit 0.5 give 2.3.
+        /// </summary>
+        public void UpdateLocalPheroDeposit(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, double initial_Pheromone, double evap_const)
+        {
+            double New_Pherom_Deposit = 0;
+
+            for (int _arcIndex = 0; _arcIndex < SortedItems.Count; _arcIndex++)
+            {
+                // Both dictionaries must hold every arc in SortedItems, or the indexers throw. An
+                // arc listed twice is faded twice.
+                New_Pherom_Deposit = (1 - evap_const) * (LocalPheromoNeDeposit[SortedItems[_arcIndex].Arc]) + Arc_Deposit_ConcurrentDictionary[SortedItems[_arcIndex].Arc];
+                // The computed value replaces the old one. initial_Pheromone applies only when the
+                // key is absent.
+                LocalPheromoNeDeposit.AddOrUpdate(SortedItems[_arcIndex].Arc, initial_Pheromone, (k, v) => New_Pherom_Deposit);
+            }
+        }
+        /// <summary>
+        /// Same walk as probDecision over four candidates. The difference is the deposit: it keeps
+        /// the smaller of the stored value and the new 1/Distance, and does not add them.
+        /// </summary>
+        public void SHORTESTprobDecision(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
+        {
+            List<int> Nodes_Visited = new List<int>();
+            index = SortedItems.FindIndex(x => x.Current_Node == start);
+            int next; next = 0;
+
+            double ind_1 = 0;
+            double ind_Deposit = 0;
+
+            double ind_1_1 = 0;
+            double ind_Deposit1 = 0;
+
+            double ind_1_1_1 = 0;
+            double ind_Deposit2 = 0;
+
+            double ind_1_1_1_1 = 0;
+            double ind_Deposit3 = 0;
+
+            double temp_Value = 0;
+            double sum = 0;
+            int nodeIndex = 0;
+
+            double Current_Tour_Length = 0, firstfinalTour = 0;
+            int firstFinal = 0;
+            String arc;
+            for (int i = 0; i < SortedItems.Count; i++)
+            {
+                if (index < SortedItems.Count)
+                {
+                    next = SortedItems[index].Next_Node;
+                    Nodes_Visited.Add(SortedItems[index].Current_Node);
+                    // An empty list cannot occur here, because the current node was just added.
+                    if (!Nodes_Visited.Contains(SortedItems[index].Next_Node) || !(Nodes_Visited.Count > 0))
+                    {
+
+                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node))
+                        {
+                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
+                            ind_Deposit = 1 / (SortedItems[index].Distance);
+
+                        }
+                        else
+                        { }
+                        if (index + 2 < SortedItems.Count)
+                        {
+                            if (SortedItems[index + 1].Current_Node == SortedItems[index + 2].Current_Node)
+                            {
+                                ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                                ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
+                            }
+                        }
+
+                        else
+                        {
+                            ind_1_1 = 0;
+                            ind_Deposit1 = 0;
+                        }
+                        if (index + 3 < SortedItems.Count)
+                        {
+                            if (SortedItems[index + 2].Current_Node == SortedItems[index + 3].Current_Node)
+                            {
+                                ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                                ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
+                            }
+                        }
+                        else
+                        {
+                            ind_1_1_1 = 0;
+                        }
+                        if (index + 3 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
+                            ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1 = 0;
+                        }
+
+                        double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1;
+                        double prob1 = ind_1 / sum_1_1_1_1;
+                        double prob2 = ind_1_1 / sum_1_1_1_1;
+                        double prob3 = ind_1_1_1 / sum_1_1_1_1;
+                        double prob4 = ind_1_1_1_1 / sum_1_1_1_1;
+                        temp_Value = 0;
+                        temp_Value = prob1;
+                        if (prob2 > temp_Value) { temp_Value = prob2; }
+                        if (prob3 > temp_Value) { temp_Value = prob3; }
+                        if (prob4 > temp_Value) { temp_Value = prob4; }
+
+                        if (prob1 == temp_Value)
+                        {
+                            arc = SortedItems[index].Arc;
+                            // A stored zero means no deposit yet. TryUpdate replaces it only while
+                            // it is still exactly 0.
+                            if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
+                            {
+                                Arc_Deposit_ConcurrentDictionary.TryUpdate(SortedItems[index].Arc, ind_Deposit, 0);
+                            }
+                            else
+                            {
+                                // temp_Value is reused here as the stored deposit. This overwrites
+                                // the best score, which is harmless because continue follows.
+                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
+                                // Keeps the new 1/Distance only if it does not exceed the value
+                                // read just before. A longer leg never replaces a smaller stored
+                                // deposit.
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit, (k, v) => { if (ind_Deposit <= temp_Value) { return ind_Deposit; } else { return v; } });
+
+                            }
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob2 == temp_Value)
+                        {
+                            arc = SortedItems[index + 1].Arc;
+                            if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
+                            {
+                                Arc_Deposit_ConcurrentDictionary.TryUpdate(SortedItems[index + 1].Arc, ind_Deposit1, 0);
+                            }
+                            else
+                            {
+                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit1, (k, v) => { if (ind_Deposit1 <= temp_Value) { return ind_Deposit1; } else { return v; } });
+
+                            }
+
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob3 == temp_Value)
+                        {
+                            arc = SortedItems[index + 2].Arc;
+                            if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
+                            {
+                                Arc_Deposit_ConcurrentDictionary.TryUpdate(SortedItems[index + 2].Arc, ind_Deposit2, 0);
+                            }
+                            else
+                            {
+                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit2, (k, v) => { if (ind_Deposit2 <= temp_Value) { return ind_Deposit2; } else { return v; } });
+
+                            }
+
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob4 == temp_Value)
+                        {
+                            arc = SortedItems[index + 3].Arc;
+                            if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
+                            {
+                                Arc_Deposit_ConcurrentDictionary.TryUpdate(SortedItems[index + 3].Arc, ind_Deposit3, 0);
+                            }
+                            else
+                            {
+                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit3, (k, v) => { if (ind_Deposit3 <= temp_Value) { return ind_Deposit3; } else { return v; } });
+
+                            }
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                    }
+
+                    if (index < SortedItems.Count)
+                    {
+                        index++;
+                        try { if (SortedItems[index - 1].Current_Node != SortedItems[index].Current_Node) { firstFinal = SortedItems[index - 1].Current_Node; break; } } catch { }
+                    }
+                }
+                else
+                { }
+                firstFinal = nodeIndex;
+            }
+            for (int j = 0; j < SortedItems.Count; j++)
+            {
+                if (((SortedItems[j].Current_Node == start) && (SortedItems[j].Next_Node == firstFinal)))
+                {
+                    firstfinalTour = SortedItems[j].Distance;
+                }
+            }
+
+            Current_Tour_Length = firstfinalTour + sum;
+            temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
+            Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
+                  (k, v) => { if (Current_Tour_Length <= temp_Value) { return Current_Tour_Length; } else { return v; } });    //Update tour length
+        }
+
+        /// <summary>
+        /// Same walk and deposit rule as probDecision, but it scores up to ten consecutive rows.
+        /// Only the first three candidates are checked for belonging to the current node.
+        /// </summary>
+        public void probDecision_Ten_NodeSubset(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
+        {
+            List<int> Nodes_Visited = new List<int>();
+            index = SortedItems.FindIndex(x => x.Current_Node == start);
+            int next; next = 0;
+            double ind_1 = 0, ind_Pheromone_1 = 0; double ind_Deposit = 0;
+            double ind_1_1 = 0, ind_Pheromone_1_1 = 0; double ind_Deposit1 = 0;
+            double ind_1_1_1 = 0, ind_Pheromone_1_1_1 = 0; double ind_Deposit2 = 0;
+            double ind_1_1_1_1 = 0, ind_Pheromone_1_1_1_1 = 0; double ind_Deposit3 = 0;
+            double ind_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1 = 0; double ind_Deposit4 = 0;
+            double ind_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1 = 0; double ind_Deposit5 = 0;
+            double ind_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1 = 0; double ind_Deposit6 = 0;
+            double ind_1_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1_1 = 0; double ind_Deposit7 = 0;
+            double ind_1_1_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1_1_1 = 0; double ind_Deposit8 = 0;
+            double ind_1_1_1_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = 0; double ind_Deposit9 = 0;
+
+            double temp_Value = 0;
+            double sum = 0;
+            int nodeIndex = 0;
+
+            double Current_Tour_Length = 0, firstfinalTour = 0;
+            int firstFinal = 0;
+
+            for (int i = 0; i < SortedItems.Count; i++)
+            {
+                if (index < SortedItems.Count)
+                {
+                    next = SortedItems[index].Next_Node;
+                    Nodes_Visited.Add(SortedItems[index].Current_Node);
+
+                    if (!Nodes_Visited.Contains(SortedItems[index].Next_Node) || Nodes_Visited.Count == 0)
+                    {
+
+                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node))
+                        {
+                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
+                            ind_Deposit = 1 / (SortedItems[index].Distance);
+
+                        }
+                        else
+                        { }
+                        if (index + 2 < SortedItems.Count)
+                        {
+                            if (SortedItems[index + 1].Current_Node == SortedItems[index + 2].Current_Node)
+                            {
+                                ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                                ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
+                                ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
+                            }
+                        }
+                        else
+                        {
+                            ind_1_1 = 0;
+                            ind_Pheromone_1_1 = 0;
+                            ind_Deposit1 = 0;
+                        }
+                        if (index + 3 < SortedItems.Count)
+                        {
+                            if (SortedItems[index + 2].Current_Node == SortedItems[index + 3].Current_Node)
+                            {
+                                ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                                ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
+                                ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
+                            }
+                        }
+                        else
+                        {
+                            ind_1_1_1 = 0;
+                            ind_Pheromone_1_1_1 = 0;
+                            ind_Deposit2 = 0;
+                        }
+                        if (index + 3 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
+                            ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
+                            ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1 = 0;
+                            ind_Deposit3 = 0;
+                        }
+                        if (index + 4 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 4].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 4].Arc]);
+                            ind_Pheromone_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 4].Arc, 0.0);
+                            ind_Deposit4 = 1 / (SortedItems[index + 4].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1_1 = 0;
+                            ind_Deposit4 = 0;
+                        }
+                        if (index + 5 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 5].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 5].Arc]);
+                            ind_Pheromone_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 5].Arc, 0.0);
+                            ind_Deposit5 = 1 / (SortedItems[index + 5].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1_1_1 = 0;
+                            ind_Deposit5 = 0;
+                        }
+                        if (index + 6 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 6].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 6].Arc]);
+                            ind_Pheromone_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 6].Arc, 0.0);
+                            ind_Deposit6 = 1 / (SortedItems[index + 6].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1_1_1_1 = 0;
+                            ind_Deposit6 = 0;
+                        }
+                        if (index + 7 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 7].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 7].Arc]);
+                            ind_Pheromone_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 7].Arc, 0.0);
+                            ind_Deposit7 = 1 / (SortedItems[index + 7].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1_1_1_1_1 = 0;
+                            ind_Deposit7 = 0;
+                        }
+                        if (index + 8 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 8].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 8].Arc]);
+                            ind_Pheromone_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 8].Arc, 0.0);
+                            ind_Deposit8 = 1 / (SortedItems[index + 8].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1_1_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1_1_1_1_1_1 = 0;
+                            ind_Deposit8 = 0;
+                        }
+                        if (index + 9 < SortedItems.Count)
+                        {
+                            ind_1_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 9].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 9].Arc]);
+                            ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 9].Arc, 0.0);
+                            ind_Deposit9 = 1 / (SortedItems[index + 9].Distance);
+                        }
+                        else
+                        {
+                            ind_1_1_1_1_1_1_1_1_1_1 = 0;
+                            ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = 0;
+                            ind_Deposit9 = 0;
+                        }
+
+                        // As with four candidates, an all-zero sum turns every prob into NaN, and
+                        // no branch below matches.
+                        double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1 + ind_1_1_1_1_1 + ind_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1_1_1;
+                        double prob1 = ind_1 / sum_1_1_1_1;
+                        double prob2 = ind_1_1 / sum_1_1_1_1;
+                        double prob3 = ind_1_1_1 / sum_1_1_1_1;
+                        double prob4 = ind_1_1_1_1 / sum_1_1_1_1;
+                        double prob5 = ind_1_1_1_1_1 / sum_1_1_1_1;
+                        double prob6 = ind_1_1_1_1_1_1 / sum_1_1_1_1;
+                        double prob7 = ind_1_1_1_1_1_1_1 / sum_1_1_1_1;
+                        double prob8 = ind_1_1_1_1_1_1_1_1 / sum_1_1_1_1;
+                        double prob9 = ind_1_1_1_1_1_1_1_1_1 / sum_1_1_1_1;
+                        double prob10 = ind_1_1_1_1_1_1_1_1_1_1 / sum_1_1_1_1;
+                        temp_Value = prob1;
+                        if (prob2 > temp_Value) { temp_Value = prob2; }
+                        if (prob3 > temp_Value) { temp_Value = prob3; }
+                        if (prob4 > temp_Value) { temp_Value = prob4; }
+                        if (prob5 > temp_Value) { temp_Value = prob5; }
+                        if (prob6 > temp_Value) { temp_Value = prob6; }
+                        if (prob7 > temp_Value) { temp_Value = prob7; }
+                        if (prob8 > temp_Value) { temp_Value = prob8; }
+                        if (prob9 > temp_Value) { temp_Value = prob9; }
+                        if (prob10 > temp_Value) { temp_Value = prob10; }
+
+                        // The earliest of any tied candidates wins. The length and jump always
+                        // follow the row at index.
+                        if (prob1 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob2 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 1].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit1);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob3 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 2].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit2);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob4 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 3].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit3);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob5 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 4].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit4);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob6 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 5].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit5);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob7 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 6].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit6);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob8 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 7].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit7);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob9 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 8].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit8);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                        if (prob10 == temp_Value)
+                        {
+                            Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 9].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit9);
+                            nodeIndex = SortedItems[index].Next_Node;
+                            sum = sum + SortedItems[index].Distance;
+                            index = SortedItems.FindIndex(x => x.Current_Node == next);
+                            continue;
+                        }
+                    }
+
+                    if (index < SortedItems.Count)
+                    {
+                        index++;
+                        try { if (SortedItems[index - 1].Current_Node != SortedItems[index].Current_Node) { firstFinal = SortedItems[index - 1].Current_Node; break; } } catch { }
+                    }
+                }
+                else
+                { }
+                firstFinal = nodeIndex;
+            }
+            for (int j = 0; j < SortedItems.Count; j++)
+            {
+                if (((SortedItems[j].Current_Node == start) && (SortedItems[j].Next_Node == firstFinal)))
+                {
+                    firstfinalTour = SortedItems[j].Distance;
+                }
+            }
+
+            Current_Tour_Length = firstfinalTour + sum;
+            // "Tour_length" must exist before the call. Its value is snapshotted here for the
+            // comparison below.
+            temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
+
+            Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
+                  (k, v) => { if (Current_Tour_Length <= temp_Value) { return Current_Tour_Length; } else { return v; } });    //Update tour length
+
+        }
+
+    }
+}
