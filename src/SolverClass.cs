@@ -30,11 +30,12 @@ namespace Swarm_Intelligence
             int last_distance = 0; int next;
             int  enc_Index = 0;
             index = 0;
-            // Bounding the loop by the row count caps the walk, even if the jumps between groups
-            // never push index past the end.
-            for (int i = 0; i < SortedItems.Count; i++)
+            // Each pass takes an arc to a new node or steps to the next row, so the walk ends once
+            // index leaves the current node's rows.
+            while (true)
             {
-                if (index < SortedItems.Count)
+                // last_distance is the current node: node 0 at first, then each taken arc's target.
+                if (index < SortedItems.Count && SortedItems[index].Current_Node == last_distance)
                 {
                     next = SortedItems[index].Next_Node;
                     // A node is recorded as visited only when one of its arcs is taken. A target
@@ -59,8 +60,8 @@ namespace Swarm_Intelligence
                 }
                 else
                 {
-                    // Once index has run past the last row, the walk is finished and only the
-                    // return leg is added.
+                    // Once index has run past the current node's rows, no unvisited target is
+                    // left: the walk is finished and only the return leg is added.
                     enc_Index = SortedItems.FindIndex(x => x.Current_Node == last_distance);
 
                     for (int j = 0; j < SortedItems.Count; j++)
