@@ -80,8 +80,9 @@ namespace Swarm_Intelligence
             return total_tour_length;
         }
         /// <summary>
-        /// Runs one ant from start. At each node it scores up to four consecutive rows as
-        /// (1/Distance)^beta times trail strength and follows the highest score. It adds 1/Distance
+        /// Runs one ant from start. At each node it scores up to four consecutive rows of that node
+        /// that lead to unvisited nodes as (1/Distance)^beta times trail strength and follows the
+        /// highest score. It adds 1/Distance
         /// to that arc's deposit and may lower the stored best length.
         /// </summary>
         public void probDecision(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
@@ -115,10 +116,10 @@ namespace Swarm_Intelligence
                     if (!Nodes_Visited.Contains(SortedItems[index].Next_Node) || Nodes_Visited.Count == 0)
                     {
 
-                        // The first candidate is only rescored while the following row still
-                        // belongs to the same node. Otherwise it keeps whatever value it held
-                        // before.
-                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node))
+                        // The first candidate is the row at index. Each later row is scored only
+                        // while it belongs to the current node and leads to an unvisited node;
+                        // otherwise its score is 0.
+                        if (index < SortedItems.Count)
                         {
                             // Worked number: Distance 4, beta 2 and trail 0.5 give 0.25^2 * 0.5 =
                             // 0.03125. LocalPheromoNeDeposit must already hold every arc key,
@@ -129,16 +130,13 @@ namespace Swarm_Intelligence
                         }
                         else
                         { }
-                        if (index + 2 < SortedItems.Count)
+                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            if (SortedItems[index + 1].Current_Node == SortedItems[index + 2].Current_Node)
-                            {
-                                ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
-                                // GetOrAdd creates a zero entry for the arc if it is absent, so
-                                // later updates and the fade step find the key.
-                                ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
-                                ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
-                            }
+                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                            // GetOrAdd creates a zero entry for the arc if it is absent, so
+                            // later updates and the fade step find the key.
+                            ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
+                            ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
                         else
                         {
@@ -146,14 +144,11 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1 = 0;
                             ind_Deposit1 = 0;
                         }
-                        if (index + 3 < SortedItems.Count)
+                        if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            if (SortedItems[index + 2].Current_Node == SortedItems[index + 3].Current_Node)
-                            {
-                                ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
-                                ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
-                                ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
-                            }
+                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                            ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
+                            ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
                         {
@@ -161,9 +156,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1 = 0;
                             ind_Deposit2 = 0;
                         }
-                        // The fourth candidate is not checked for belonging to the same node as
-                        // the current row.
-                        if (index + 3 < SortedItems.Count)
+                        if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
                             ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
                             ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
@@ -176,9 +169,8 @@ namespace Swarm_Intelligence
                             ind_Deposit3 = 0;
                         }
 
-                        // If every score is zero, the sum is zero and each prob becomes NaN. No
-                        // equality test below then matches, and the walk falls through to the
-                        // step-forward code.
+                        // If every score is zero, the sum is zero and each prob becomes NaN; that
+                        // tie also goes to the first candidate below.
                         double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1;
                         double prob1 = ind_1 / sum_1_1_1_1;
                         double prob2 = ind_1_1 / sum_1_1_1_1;
@@ -192,23 +184,23 @@ namespace Swarm_Intelligence
 
                         // Ties go to the earliest candidate, because the tests run in order and
                         // each one ends with continue.
-                        if (prob1 == temp_Value)
+                        if (prob1 == temp_Value || sum_1_1_1_1 == 0)
                         {
                             // The deposit goes on the winning candidate's arc: it starts at
                             // ind_Pheromone_1 if the key is new, and otherwise has 1/Distance
-                            // added to it. The length, the reached node and the jump below all use
-                            // the row at index.
+                            // added to it. The length, the reached node and the jump below use the
+                            // same row: a later winner first moves index to its row.
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit);
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
-                            // Moves to the first row of the node named by the row at index. This
-                            // happens whichever candidate won.
+                            // Moves to the first row of the reached node's group.
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
                         if (prob2 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 1].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit1);
+                            index = index + 1; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -217,6 +209,7 @@ namespace Swarm_Intelligence
                         if (prob3 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 2].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit2);
+                            index = index + 2; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -225,6 +218,7 @@ namespace Swarm_Intelligence
                         if (prob4 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 3].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit3);
+                            index = index + 3; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -264,24 +258,23 @@ namespace Swarm_Intelligence
             // once here, before the update.
             temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
 
-            // The new length is stored only if it is no longer than the value read above. An
-            // update made by another ant between the read and this call is compared against the
-            // old snapshot, not the current value.
+            // The new length is stored only if it is no longer than the stored value at the time
+            // of the update, so a shorter length stored meanwhile by another ant is kept.
             Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
-                  (k, v) => { if (Current_Tour_Length <= temp_Value) { return Current_Tour_Length; } else { return v; } });    //Update tour length
+                  (k, v) => { if (Current_Tour_Length <= v) { return Current_Tour_Length; } else { return v; } });    //Update tour length
         }
 
         /// <summary>
-        /// Picks a start node. Random.Next excludes its upper bound, so the result lies in 0 ..
-        /// dimension-2. A dimension of 1 gives 0, and a dimension below 1 throws.
+        /// Picks a start node in 0 .. dimension-1; Random.Next excludes its upper bound. A dimension
+        /// of 0 or 1 gives 0, and a dimension below 0 throws.
         /// </summary>
         public int randomNode(int dimension)
         {
-            // A new Random is seeded from the clock on each call, so calls made close together can
-            // return the same node.
-            Random myRandom = new Random();
+            // Each call seeds its own Random from a new Guid, not from the clock, so calls made at
+            // the same moment do not all return the same node.
+            Random myRandom = new Random(Guid.NewGuid().GetHashCode());
             int lower = 0;
-            int upper = dimension - 1;
+            int upper = dimension;
             int node = myRandom.Next(lower, upper);
             return node;
         }
@@ -342,7 +335,7 @@ namespace Swarm_Intelligence
                     if (!Nodes_Visited.Contains(SortedItems[index].Next_Node) || !(Nodes_Visited.Count > 0))
                     {
 
-                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node))
+                        if (index < SortedItems.Count)
                         {
                             ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
                             ind_Deposit = 1 / (SortedItems[index].Distance);
@@ -350,13 +343,10 @@ namespace Swarm_Intelligence
                         }
                         else
                         { }
-                        if (index + 2 < SortedItems.Count)
+                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            if (SortedItems[index + 1].Current_Node == SortedItems[index + 2].Current_Node)
-                            {
-                                ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
-                                ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
-                            }
+                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                            ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
 
                         else
@@ -364,19 +354,16 @@ namespace Swarm_Intelligence
                             ind_1_1 = 0;
                             ind_Deposit1 = 0;
                         }
-                        if (index + 3 < SortedItems.Count)
+                        if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            if (SortedItems[index + 2].Current_Node == SortedItems[index + 3].Current_Node)
-                            {
-                                ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
-                                ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
-                            }
+                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                            ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
                         {
                             ind_1_1_1 = 0;
                         }
-                        if (index + 3 < SortedItems.Count)
+                        if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
                             ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
@@ -397,7 +384,7 @@ namespace Swarm_Intelligence
                         if (prob3 > temp_Value) { temp_Value = prob3; }
                         if (prob4 > temp_Value) { temp_Value = prob4; }
 
-                        if (prob1 == temp_Value)
+                        if (prob1 == temp_Value || sum_1_1_1_1 == 0)
                         {
                             arc = SortedItems[index].Arc;
                             // A stored zero means no deposit yet. TryUpdate replaces it only while
@@ -411,10 +398,10 @@ namespace Swarm_Intelligence
                                 // temp_Value is reused here as the stored deposit. This overwrites
                                 // the best score, which is harmless because continue follows.
                                 temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
-                                // Keeps the new 1/Distance only if it does not exceed the value
-                                // read just before. A longer leg never replaces a smaller stored
-                                // deposit.
-                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit, (k, v) => { if (ind_Deposit <= temp_Value) { return ind_Deposit; } else { return v; } });
+                                // Keeps the new 1/Distance only if it does not exceed the stored
+                                // value at the time of the update. A longer leg never replaces a
+                                // smaller stored deposit.
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit, (k, v) => { if (ind_Deposit <= v) { return ind_Deposit; } else { return v; } });
 
                             }
                             nodeIndex = SortedItems[index].Next_Node;
@@ -432,10 +419,11 @@ namespace Swarm_Intelligence
                             else
                             {
                                 temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
-                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit1, (k, v) => { if (ind_Deposit1 <= temp_Value) { return ind_Deposit1; } else { return v; } });
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit1, (k, v) => { if (ind_Deposit1 <= v) { return ind_Deposit1; } else { return v; } });
 
                             }
 
+                            index = index + 1; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -451,10 +439,11 @@ namespace Swarm_Intelligence
                             else
                             {
                                 temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
-                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit2, (k, v) => { if (ind_Deposit2 <= temp_Value) { return ind_Deposit2; } else { return v; } });
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit2, (k, v) => { if (ind_Deposit2 <= v) { return ind_Deposit2; } else { return v; } });
 
                             }
 
+                            index = index + 2; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -470,9 +459,10 @@ namespace Swarm_Intelligence
                             else
                             {
                                 temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
-                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit3, (k, v) => { if (ind_Deposit3 <= temp_Value) { return ind_Deposit3; } else { return v; } });
+                                Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit3, (k, v) => { if (ind_Deposit3 <= v) { return ind_Deposit3; } else { return v; } });
 
                             }
+                            index = index + 3; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -501,12 +491,12 @@ namespace Swarm_Intelligence
             Current_Tour_Length = firstfinalTour + sum;
             temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
             Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
-                  (k, v) => { if (Current_Tour_Length <= temp_Value) { return Current_Tour_Length; } else { return v; } });    //Update tour length
+                  (k, v) => { if (Current_Tour_Length <= v) { return Current_Tour_Length; } else { return v; } });    //Update tour length
         }
 
         /// <summary>
         /// Same walk and deposit rule as probDecision, but it scores up to ten consecutive rows.
-        /// Only the first three candidates are checked for belonging to the current node.
+        /// Like there, only rows of the current node that lead to unvisited nodes are scored.
         /// </summary>
         public void probDecision_Ten_NodeSubset(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
         {
@@ -541,7 +531,7 @@ namespace Swarm_Intelligence
                     if (!Nodes_Visited.Contains(SortedItems[index].Next_Node) || Nodes_Visited.Count == 0)
                     {
 
-                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node))
+                        if (index < SortedItems.Count)
                         {
                             ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
                             ind_Deposit = 1 / (SortedItems[index].Distance);
@@ -549,14 +539,11 @@ namespace Swarm_Intelligence
                         }
                         else
                         { }
-                        if (index + 2 < SortedItems.Count)
+                        if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            if (SortedItems[index + 1].Current_Node == SortedItems[index + 2].Current_Node)
-                            {
-                                ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
-                                ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
-                                ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
-                            }
+                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                            ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
+                            ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
                         else
                         {
@@ -564,14 +551,11 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1 = 0;
                             ind_Deposit1 = 0;
                         }
-                        if (index + 3 < SortedItems.Count)
+                        if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            if (SortedItems[index + 2].Current_Node == SortedItems[index + 3].Current_Node)
-                            {
-                                ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
-                                ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
-                                ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
-                            }
+                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                            ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
+                            ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
                         {
@@ -579,7 +563,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1 = 0;
                             ind_Deposit2 = 0;
                         }
-                        if (index + 3 < SortedItems.Count)
+                        if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
                             ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
                             ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
@@ -591,7 +575,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1_1 = 0;
                             ind_Deposit3 = 0;
                         }
-                        if (index + 4 < SortedItems.Count)
+                        if ((index + 4 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 4].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 4].Next_Node))
                         {
                             ind_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 4].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 4].Arc]);
                             ind_Pheromone_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 4].Arc, 0.0);
@@ -603,7 +587,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1_1_1 = 0;
                             ind_Deposit4 = 0;
                         }
-                        if (index + 5 < SortedItems.Count)
+                        if ((index + 5 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 5].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 5].Next_Node))
                         {
                             ind_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 5].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 5].Arc]);
                             ind_Pheromone_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 5].Arc, 0.0);
@@ -615,7 +599,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1_1_1_1 = 0;
                             ind_Deposit5 = 0;
                         }
-                        if (index + 6 < SortedItems.Count)
+                        if ((index + 6 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 6].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 6].Next_Node))
                         {
                             ind_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 6].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 6].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 6].Arc, 0.0);
@@ -627,7 +611,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1_1_1_1_1 = 0;
                             ind_Deposit6 = 0;
                         }
-                        if (index + 7 < SortedItems.Count)
+                        if ((index + 7 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 7].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 7].Next_Node))
                         {
                             ind_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 7].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 7].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 7].Arc, 0.0);
@@ -639,7 +623,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1_1_1_1_1_1 = 0;
                             ind_Deposit7 = 0;
                         }
-                        if (index + 8 < SortedItems.Count)
+                        if ((index + 8 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 8].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 8].Next_Node))
                         {
                             ind_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 8].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 8].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 8].Arc, 0.0);
@@ -651,7 +635,7 @@ namespace Swarm_Intelligence
                             ind_Pheromone_1_1_1_1_1_1_1_1_1 = 0;
                             ind_Deposit8 = 0;
                         }
-                        if (index + 9 < SortedItems.Count)
+                        if ((index + 9 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 9].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 9].Next_Node))
                         {
                             ind_1_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 9].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 9].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 9].Arc, 0.0);
@@ -665,7 +649,7 @@ namespace Swarm_Intelligence
                         }
 
                         // As with four candidates, an all-zero sum turns every prob into NaN, and
-                        // no branch below matches.
+                        // the first candidate is taken.
                         double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1 + ind_1_1_1_1_1 + ind_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1_1_1;
                         double prob1 = ind_1 / sum_1_1_1_1;
                         double prob2 = ind_1_1 / sum_1_1_1_1;
@@ -688,9 +672,9 @@ namespace Swarm_Intelligence
                         if (prob9 > temp_Value) { temp_Value = prob9; }
                         if (prob10 > temp_Value) { temp_Value = prob10; }
 
-                        // The earliest of any tied candidates wins. The length and jump always
-                        // follow the row at index.
-                        if (prob1 == temp_Value)
+                        // The earliest of any tied candidates wins. The length and jump follow
+                        // the winner's row.
+                        if (prob1 == temp_Value || sum_1_1_1_1 == 0)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit);
                             nodeIndex = SortedItems[index].Next_Node;
@@ -701,6 +685,7 @@ namespace Swarm_Intelligence
                         if (prob2 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 1].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit1);
+                            index = index + 1; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -709,6 +694,7 @@ namespace Swarm_Intelligence
                         if (prob3 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 2].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit2);
+                            index = index + 2; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -717,6 +703,7 @@ namespace Swarm_Intelligence
                         if (prob4 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 3].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit3);
+                            index = index + 3; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -725,6 +712,7 @@ namespace Swarm_Intelligence
                         if (prob5 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 4].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit4);
+                            index = index + 4; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -733,6 +721,7 @@ namespace Swarm_Intelligence
                         if (prob6 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 5].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit5);
+                            index = index + 5; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -741,6 +730,7 @@ namespace Swarm_Intelligence
                         if (prob7 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 6].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit6);
+                            index = index + 6; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -749,6 +739,7 @@ namespace Swarm_Intelligence
                         if (prob8 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 7].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit7);
+                            index = index + 7; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -757,6 +748,7 @@ namespace Swarm_Intelligence
                         if (prob9 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 8].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit8);
+                            index = index + 8; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -765,6 +757,7 @@ namespace Swarm_Intelligence
                         if (prob10 == temp_Value)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 9].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit9);
+                            index = index + 9; next = SortedItems[index].Next_Node;
                             nodeIndex = SortedItems[index].Next_Node;
                             sum = sum + SortedItems[index].Distance;
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
@@ -791,12 +784,11 @@ namespace Swarm_Intelligence
             }
 
             Current_Tour_Length = firstfinalTour + sum;
-            // "Tour_length" must exist before the call. Its value is snapshotted here for the
-            // comparison below.
+            // "Tour_length" must exist before the call, or the indexer throws.
             temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
 
             Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
-                  (k, v) => { if (Current_Tour_Length <= temp_Value) { return Current_Tour_Length; } else { return v; } });    //Update tour length
+                  (k, v) => { if (Current_Tour_Length <= v) { return Current_Tour_Length; } else { return v; } });    //Update tour length
 
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +48,47 @@ namespace Swarm_Intelligence.Tests
             double greedy = new SolverClass().GreedyAlgorithm(items);
 
             Assert.Equal(40.78, Form1.RunColony(items, 5, greedy, 20, 30, 2, 0.1, walk), 2);
+            // Two cities: the only arc of each city is also its last row.
+            Assert.Equal(10, Form1.RunColony(Form1.LoadTsp("NODE_COORD_SECTION\n1 0 0\n2 3 4\n", new List<int>(), new List<int>()), 2, 20, 2, 1, 2, 0.1, walk), 2);
+        }
+
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void Walk_FollowsTheBestScoredArcToAnUnvisitedCityOfTheCurrentCity(int walk)
+        {
+            List<DistanceList> items = Form1.LoadTsp(Five, new List<int>(), new List<int>());
+            ConcurrentDictionary<string, double> trail = new ConcurrentDictionary<string, double>(), deposit = new ConcurrentDictionary<string, double>();
+            foreach (DistanceList item in items)
+            {
+                trail[item.Arc] = 1;
+                deposit[item.Arc] = 0;
+            }
+            // City 0's third row wins; "4 0" leads back to a visited city. From city 1 only "1 3"
+            // is left, and the rows after it are city 2's.
+            trail["0 4"] = trail["4 0"] = 100;
+            SolverClass solver = new SolverClass();
+            Action walkFromCity0 = () =>
+            {
+                deposit["Tour_length"] = double.MaxValue;
+                if (walk == 0) { solver.probDecision(trail, deposit, items, 5, 0, 2); }
+                else if (walk == 1) { solver.SHORTESTprobDecision(trail, deposit, items, 5, 0, 2); }
+                else { solver.probDecision_Ten_NodeSubset(trail, deposit, items, 5, 0, 2); }
+            };
+
+            walkFromCity0();
+
+            // 0-4-2-1-3-0: 13 + 5.39 + 10 + 14.14 + 10.
+            Assert.Equal(52.53, deposit["Tour_length"], 2);
+            Assert.Equal(1 / 13.0, deposit["0 4"], 10);
+            Assert.Equal(0, deposit["2 4"]);
+
+            // With every trail at 0 every score ties at 0, and the earliest candidate still wins.
+            foreach (DistanceList item in items) { trail[item.Arc] = 0; }
+            walkFromCity0();
+
+            Assert.Equal(40.78, deposit["Tour_length"], 2);
         }
 
         [Fact]
