@@ -82,8 +82,8 @@ namespace Swarm_Intelligence
         /// <summary>
         /// Runs one ant from start. At each node it scores up to four consecutive rows of that node
         /// that lead to unvisited nodes as (1/Distance)^beta times trail strength and follows the
-        /// highest score. It adds 1/Distance
-        /// to that arc's deposit and may lower the stored best length.
+        /// highest score. It adds 1/Distance to that arc's deposit and may lower the stored best
+        /// length.
         /// </summary>
         public void probDecision(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
         {
