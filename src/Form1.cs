@@ -129,11 +129,11 @@ namespace Swarm_Intelligence
         public static double RunColony(List<DistanceList> SortedItems, int dimension, double greedy_Length, int ants, int iterations, double beta, double evap_const, int walk)
         {
             double initial_Pheromone = 1 / (dimension * greedy_Length);
-            ConcurrentDictionary<string, double> LocalPheromoNeDeposit = new ConcurrentDictionary<string, double>();
+            ConcurrentDictionary<string, double> LocalPheromoneDeposit = new ConcurrentDictionary<string, double>();
             ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary = new ConcurrentDictionary<string, double>();
             foreach (DistanceList item in SortedItems)
             {
-                LocalPheromoNeDeposit[item.Arc] = initial_Pheromone;
+                LocalPheromoneDeposit[item.Arc] = initial_Pheromone;
                 Arc_Deposit_ConcurrentDictionary[item.Arc] = 0;
             }
             Arc_Deposit_ConcurrentDictionary["Tour_length"] = double.MaxValue;
@@ -144,11 +144,11 @@ namespace Swarm_Intelligence
                 {
                     SolverClass solver = new SolverClass();
                     int start = solver.randomNode(dimension);
-                    if (walk == 0) { solver.probDecision(LocalPheromoNeDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, dimension, start, beta); }
-                    else if (walk == 1) { solver.SHORTESTprobDecision(LocalPheromoNeDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, dimension, start, beta); }
-                    else { solver.probDecision_Ten_NodeSubset(LocalPheromoNeDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, dimension, start, beta); }
+                    if (walk == 0) { solver.probDecision(LocalPheromoneDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, dimension, start, beta); }
+                    else if (walk == 1) { solver.SHORTESTprobDecision(LocalPheromoneDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, dimension, start, beta); }
+                    else { solver.probDecision_Ten_NodeSubset(LocalPheromoneDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, dimension, start, beta); }
                 });
-                new SolverClass().UpdateLocalPheroDeposit(LocalPheromoNeDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, initial_Pheromone, evap_const);
+                new SolverClass().UpdateLocalPheroDeposit(LocalPheromoneDeposit, Arc_Deposit_ConcurrentDictionary, SortedItems, initial_Pheromone, evap_const);
                 foreach (DistanceList item in SortedItems)
                 {
                     Arc_Deposit_ConcurrentDictionary[item.Arc] = 0;

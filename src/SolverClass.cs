@@ -85,7 +85,7 @@ namespace Swarm_Intelligence
         /// highest score. It adds 1/Distance to that arc's deposit and may lower the stored best
         /// length.
         /// </summary>
-        public void probDecision(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
+        public void probDecision(ConcurrentDictionary<string, double> LocalPheromoneDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
         {
             List<int> Nodes_Visited = new List<int>();
             // If start has no rows, FindIndex gives -1.
@@ -122,9 +122,9 @@ namespace Swarm_Intelligence
                         if (index < SortedItems.Count)
                         {
                             // Worked number: Distance 4, beta 2 and trail 0.5 give 0.25^2 * 0.5 =
-                            // 0.03125. LocalPheromoNeDeposit must already hold every arc key,
+                            // 0.03125. LocalPheromoneDeposit must already hold every arc key,
                             // because the indexer throws on a missing key.
-                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
+                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoneDeposit[SortedItems[index].Arc]);
                             ind_Deposit = 1 / (SortedItems[index].Distance);
 
                         }
@@ -132,7 +132,7 @@ namespace Swarm_Intelligence
                         { }
                         if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
                             // GetOrAdd creates a zero entry for the arc if it is absent, so
                             // later updates and the fade step find the key.
                             ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
@@ -146,7 +146,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
                             ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
                             ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
@@ -158,7 +158,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
-                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
+                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
                             ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
                         }
@@ -282,7 +282,7 @@ namespace Swarm_Intelligence
         /// Fades each arc's trail and adds the deposit gathered this round: new = (1 - evap_const)
         /// * old + deposit. For example, evap_const 0.1, old 2 and deposit 0.5 give 2.3.
         /// </summary>
-        public void UpdateLocalPheroDeposit(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, double initial_Pheromone, double evap_const)
+        public void UpdateLocalPheroDeposit(ConcurrentDictionary<string, double> LocalPheromoneDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, double initial_Pheromone, double evap_const)
         {
             double New_Pherom_Deposit = 0;
 
@@ -290,17 +290,17 @@ namespace Swarm_Intelligence
             {
                 // Both dictionaries must hold every arc in SortedItems, or the indexers throw. An
                 // arc listed twice is faded twice.
-                New_Pherom_Deposit = (1 - evap_const) * (LocalPheromoNeDeposit[SortedItems[_arcIndex].Arc]) + Arc_Deposit_ConcurrentDictionary[SortedItems[_arcIndex].Arc];
+                New_Pherom_Deposit = (1 - evap_const) * (LocalPheromoneDeposit[SortedItems[_arcIndex].Arc]) + Arc_Deposit_ConcurrentDictionary[SortedItems[_arcIndex].Arc];
                 // The computed value replaces the old one. initial_Pheromone applies only when the
                 // key is absent.
-                LocalPheromoNeDeposit.AddOrUpdate(SortedItems[_arcIndex].Arc, initial_Pheromone, (k, v) => New_Pherom_Deposit);
+                LocalPheromoneDeposit.AddOrUpdate(SortedItems[_arcIndex].Arc, initial_Pheromone, (k, v) => New_Pherom_Deposit);
             }
         }
         /// <summary>
         /// Same walk as probDecision over four candidates. The difference is the deposit: it keeps
         /// the smaller of the stored value and the new 1/Distance, and does not add them.
         /// </summary>
-        public void SHORTESTprobDecision(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
+        public void SHORTESTprobDecision(ConcurrentDictionary<string, double> LocalPheromoneDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
         {
             List<int> Nodes_Visited = new List<int>();
             index = SortedItems.FindIndex(x => x.Current_Node == start);
@@ -337,7 +337,7 @@ namespace Swarm_Intelligence
 
                         if (index < SortedItems.Count)
                         {
-                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
+                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoneDeposit[SortedItems[index].Arc]);
                             ind_Deposit = 1 / (SortedItems[index].Distance);
 
                         }
@@ -345,7 +345,7 @@ namespace Swarm_Intelligence
                         { }
                         if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
                             ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
 
@@ -356,7 +356,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
                             ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
@@ -365,7 +365,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
-                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
+                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
                         }
                         else
@@ -498,7 +498,7 @@ namespace Swarm_Intelligence
         /// Same walk and deposit rule as probDecision, but it scores up to ten consecutive rows.
         /// Like there, only rows of the current node that lead to unvisited nodes are scored.
         /// </summary>
-        public void probDecision_Ten_NodeSubset(ConcurrentDictionary<string, double> LocalPheromoNeDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
+        public void probDecision_Ten_NodeSubset(ConcurrentDictionary<string, double> LocalPheromoneDeposit, ConcurrentDictionary<string, double> Arc_Deposit_ConcurrentDictionary, List<DistanceList> SortedItems, int dimension, int start, double beta)
         {
             List<int> Nodes_Visited = new List<int>();
             index = SortedItems.FindIndex(x => x.Current_Node == start);
@@ -533,7 +533,7 @@ namespace Swarm_Intelligence
 
                         if (index < SortedItems.Count)
                         {
-                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index].Arc]);
+                            ind_1 = (Math.Pow(1 / (SortedItems[index].Distance), beta) * LocalPheromoneDeposit[SortedItems[index].Arc]);
                             ind_Deposit = 1 / (SortedItems[index].Distance);
 
                         }
@@ -541,7 +541,7 @@ namespace Swarm_Intelligence
                         { }
                         if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 1].Arc]);
+                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
                             ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
                             ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
@@ -553,7 +553,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 2].Arc]);
+                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
                             ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
                             ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
@@ -565,7 +565,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
-                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 3].Arc]);
+                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
                             ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
                         }
@@ -577,7 +577,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 4 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 4].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 4].Next_Node))
                         {
-                            ind_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 4].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 4].Arc]);
+                            ind_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 4].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 4].Arc]);
                             ind_Pheromone_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 4].Arc, 0.0);
                             ind_Deposit4 = 1 / (SortedItems[index + 4].Distance);
                         }
@@ -589,7 +589,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 5 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 5].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 5].Next_Node))
                         {
-                            ind_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 5].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 5].Arc]);
+                            ind_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 5].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 5].Arc]);
                             ind_Pheromone_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 5].Arc, 0.0);
                             ind_Deposit5 = 1 / (SortedItems[index + 5].Distance);
                         }
@@ -601,7 +601,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 6 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 6].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 6].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 6].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 6].Arc]);
+                            ind_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 6].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 6].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 6].Arc, 0.0);
                             ind_Deposit6 = 1 / (SortedItems[index + 6].Distance);
                         }
@@ -613,7 +613,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 7 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 7].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 7].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 7].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 7].Arc]);
+                            ind_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 7].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 7].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 7].Arc, 0.0);
                             ind_Deposit7 = 1 / (SortedItems[index + 7].Distance);
                         }
@@ -625,7 +625,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 8 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 8].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 8].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 8].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 8].Arc]);
+                            ind_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 8].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 8].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 8].Arc, 0.0);
                             ind_Deposit8 = 1 / (SortedItems[index + 8].Distance);
                         }
@@ -637,7 +637,7 @@ namespace Swarm_Intelligence
                         }
                         if ((index + 9 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 9].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 9].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 9].Distance), beta) * LocalPheromoNeDeposit[SortedItems[index + 9].Arc]);
+                            ind_1_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 9].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 9].Arc]);
                             ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 9].Arc, 0.0);
                             ind_Deposit9 = 1 / (SortedItems[index + 9].Distance);
                         }
