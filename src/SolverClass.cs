@@ -25,17 +25,16 @@ namespace Swarm_Intelligence
         {
             List<int> Nodes_Visited = new List<int>();
             double total_tour_length = 0;
-            // Despite its name, last_distance holds a node id: the target of the most recently
-            // taken arc. The closing leg is looked up from that node.
-            int last_distance = 0; int next;
-            int  enc_Index = 0;
+            // last_node is the target of the most recently taken arc. The closing leg is looked up
+            // from that node.
+            int last_node = 0; int next;
             index = 0;
             // Each pass takes an arc to a new node or steps to the next row, so the walk ends once
             // index leaves the current node's rows.
             while (true)
             {
-                // last_distance is the current node: node 0 at first, then each taken arc's target.
-                if (index < SortedItems.Count && SortedItems[index].Current_Node == last_distance)
+                // last_node is the current node: node 0 at first, then each taken arc's target.
+                if (index < SortedItems.Count && SortedItems[index].Current_Node == last_node)
                 {
                     next = SortedItems[index].Next_Node;
                     // A node is recorded as visited only when one of its arcs is taken. A target
@@ -43,7 +42,7 @@ namespace Swarm_Intelligence
                     // group.
                     if (!Nodes_Visited.Contains(next) || Nodes_Visited.Count == 0)
                     {
-                        last_distance = SortedItems[index].Next_Node;
+                        last_node = SortedItems[index].Next_Node;
                         total_tour_length = total_tour_length + SortedItems[index].Distance;
                         Nodes_Visited.Add(SortedItems[index].Current_Node);
                         // Jumps to the first row of the chosen target's group. That makes the
@@ -62,13 +61,11 @@ namespace Swarm_Intelligence
                 {
                     // Once index has run past the current node's rows, no unvisited target is
                     // left: the walk is finished and only the return leg is added.
-                    enc_Index = SortedItems.FindIndex(x => x.Current_Node == last_distance);
-
                     for (int j = 0; j < SortedItems.Count; j++)
                     {
                         // The closing leg is the arc from the last reached node back to node 0. If
                         // no such row exists, nothing is added.
-                        if ((SortedItems[j].Current_Node == last_distance) && (SortedItems[j].Next_Node == 0))
+                        if ((SortedItems[j].Current_Node == last_node) && (SortedItems[j].Next_Node == 0))
                         {
                             total_tour_length = total_tour_length + SortedItems[j].Distance;
                         }
