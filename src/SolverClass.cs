@@ -90,11 +90,11 @@ namespace Swarm_Intelligence
             int next; next = 0;
             double ind_1 = 0, ind_Pheromone_1 = 0;
             double ind_Deposit = 0;
-            double ind_1_1 = 0, ind_Pheromone_1_1 = 0;
+            double ind_2 = 0, ind_Pheromone_2 = 0;
             double ind_Deposit1 = 0;
-            double ind_1_1_1 = 0, ind_Pheromone_1_1_1 = 0;
+            double ind_3 = 0, ind_Pheromone_3 = 0;
             double ind_Deposit2 = 0;
-            double ind_1_1_1_1 = 0, ind_Pheromone_1_1_1_1 = 0;
+            double ind_4 = 0, ind_Pheromone_4 = 0;
             double ind_Deposit3 = 0;
             double temp_Value = 0;
             double sum = 0;
@@ -129,50 +129,50 @@ namespace Swarm_Intelligence
                         { }
                         if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
+                            ind_2 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
                             // GetOrAdd creates a zero entry for the arc if it is absent, so
                             // later updates and the fade step find the key.
-                            ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
+                            ind_Pheromone_2 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
                             ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
                         else
                         {
-                            ind_1_1 = 0;
-                            ind_Pheromone_1_1 = 0;
+                            ind_2 = 0;
+                            ind_Pheromone_2 = 0;
                             ind_Deposit1 = 0;
                         }
                         if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
-                            ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
+                            ind_3 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
+                            ind_Pheromone_3 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
                             ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
                         {
-                            ind_1_1_1 = 0;
-                            ind_Pheromone_1_1_1 = 0;
+                            ind_3 = 0;
+                            ind_Pheromone_3 = 0;
                             ind_Deposit2 = 0;
                         }
                         if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
-                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
-                            ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
+                            ind_4 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
+                            ind_Pheromone_4 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1 = 0;
+                            ind_4 = 0;
+                            ind_Pheromone_4 = 0;
                             ind_Deposit3 = 0;
                         }
 
                         // If every score is zero, the sum is zero and each prob becomes NaN; that
                         // tie also goes to the first candidate below.
-                        double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1;
-                        double prob1 = ind_1 / sum_1_1_1_1;
-                        double prob2 = ind_1_1 / sum_1_1_1_1;
-                        double prob3 = ind_1_1_1 / sum_1_1_1_1;
-                        double prob4 = ind_1_1_1_1 / sum_1_1_1_1;
+                        double ind_Sum = ind_1 + ind_2 + ind_3 + ind_4;
+                        double prob1 = ind_1 / ind_Sum;
+                        double prob2 = ind_2 / ind_Sum;
+                        double prob3 = ind_3 / ind_Sum;
+                        double prob4 = ind_4 / ind_Sum;
                         temp_Value = 0;
                         temp_Value = prob1;
                         if (prob2 > temp_Value) { temp_Value = prob2; }
@@ -181,7 +181,7 @@ namespace Swarm_Intelligence
 
                         // Ties go to the earliest candidate, because the tests run in order and
                         // each one ends with continue.
-                        if (prob1 == temp_Value || sum_1_1_1_1 == 0)
+                        if (prob1 == temp_Value || ind_Sum == 0)
                         {
                             // The deposit goes on the winning candidate's arc: it starts at
                             // ind_Pheromone_1 if the key is new, and otherwise has 1/Distance
@@ -306,13 +306,13 @@ namespace Swarm_Intelligence
             double ind_1 = 0;
             double ind_Deposit = 0;
 
-            double ind_1_1 = 0;
+            double ind_2 = 0;
             double ind_Deposit1 = 0;
 
-            double ind_1_1_1 = 0;
+            double ind_3 = 0;
             double ind_Deposit2 = 0;
 
-            double ind_1_1_1_1 = 0;
+            double ind_4 = 0;
             double ind_Deposit3 = 0;
 
             double temp_Value = 0;
@@ -342,46 +342,46 @@ namespace Swarm_Intelligence
                         { }
                         if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
+                            ind_2 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
                             ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
 
                         else
                         {
-                            ind_1_1 = 0;
+                            ind_2 = 0;
                             ind_Deposit1 = 0;
                         }
                         if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
+                            ind_3 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
                             ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
                         {
-                            ind_1_1_1 = 0;
+                            ind_3 = 0;
                         }
                         if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
-                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
+                            ind_4 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1 = 0;
+                            ind_4 = 0;
                         }
 
-                        double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1;
-                        double prob1 = ind_1 / sum_1_1_1_1;
-                        double prob2 = ind_1_1 / sum_1_1_1_1;
-                        double prob3 = ind_1_1_1 / sum_1_1_1_1;
-                        double prob4 = ind_1_1_1_1 / sum_1_1_1_1;
+                        double ind_Sum = ind_1 + ind_2 + ind_3 + ind_4;
+                        double prob1 = ind_1 / ind_Sum;
+                        double prob2 = ind_2 / ind_Sum;
+                        double prob3 = ind_3 / ind_Sum;
+                        double prob4 = ind_4 / ind_Sum;
                         temp_Value = 0;
                         temp_Value = prob1;
                         if (prob2 > temp_Value) { temp_Value = prob2; }
                         if (prob3 > temp_Value) { temp_Value = prob3; }
                         if (prob4 > temp_Value) { temp_Value = prob4; }
 
-                        if (prob1 == temp_Value || sum_1_1_1_1 == 0)
+                        if (prob1 == temp_Value || ind_Sum == 0)
                         {
                             arc = SortedItems[index].Arc;
                             // A stored zero means no deposit yet. TryUpdate replaces it only while
@@ -501,15 +501,15 @@ namespace Swarm_Intelligence
             index = SortedItems.FindIndex(x => x.Current_Node == start);
             int next; next = 0;
             double ind_1 = 0, ind_Pheromone_1 = 0; double ind_Deposit = 0;
-            double ind_1_1 = 0, ind_Pheromone_1_1 = 0; double ind_Deposit1 = 0;
-            double ind_1_1_1 = 0, ind_Pheromone_1_1_1 = 0; double ind_Deposit2 = 0;
-            double ind_1_1_1_1 = 0, ind_Pheromone_1_1_1_1 = 0; double ind_Deposit3 = 0;
-            double ind_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1 = 0; double ind_Deposit4 = 0;
-            double ind_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1 = 0; double ind_Deposit5 = 0;
-            double ind_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1 = 0; double ind_Deposit6 = 0;
-            double ind_1_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1_1 = 0; double ind_Deposit7 = 0;
-            double ind_1_1_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1_1_1 = 0; double ind_Deposit8 = 0;
-            double ind_1_1_1_1_1_1_1_1_1_1 = 0, ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = 0; double ind_Deposit9 = 0;
+            double ind_2 = 0, ind_Pheromone_2 = 0; double ind_Deposit1 = 0;
+            double ind_3 = 0, ind_Pheromone_3 = 0; double ind_Deposit2 = 0;
+            double ind_4 = 0, ind_Pheromone_4 = 0; double ind_Deposit3 = 0;
+            double ind_5 = 0, ind_Pheromone_5 = 0; double ind_Deposit4 = 0;
+            double ind_6 = 0, ind_Pheromone_6 = 0; double ind_Deposit5 = 0;
+            double ind_7 = 0, ind_Pheromone_7 = 0; double ind_Deposit6 = 0;
+            double ind_8 = 0, ind_Pheromone_8 = 0; double ind_Deposit7 = 0;
+            double ind_9 = 0, ind_Pheromone_9 = 0; double ind_Deposit8 = 0;
+            double ind_10 = 0, ind_Pheromone_10 = 0; double ind_Deposit9 = 0;
 
             double temp_Value = 0;
             double sum = 0;
@@ -538,126 +538,126 @@ namespace Swarm_Intelligence
                         { }
                         if ((index + 1 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 1].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 1].Next_Node))
                         {
-                            ind_1_1 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
-                            ind_Pheromone_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
+                            ind_2 = (Math.Pow(1 / (SortedItems[index + 1].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 1].Arc]);
+                            ind_Pheromone_2 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 1].Arc, 0.0);
                             ind_Deposit1 = 1 / (SortedItems[index + 1].Distance);
                         }
                         else
                         {
-                            ind_1_1 = 0;
-                            ind_Pheromone_1_1 = 0;
+                            ind_2 = 0;
+                            ind_Pheromone_2 = 0;
                             ind_Deposit1 = 0;
                         }
                         if ((index + 2 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 2].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 2].Next_Node))
                         {
-                            ind_1_1_1 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
-                            ind_Pheromone_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
+                            ind_3 = (Math.Pow(1 / (SortedItems[index + 2].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 2].Arc]);
+                            ind_Pheromone_3 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 2].Arc, 0.0);
                             ind_Deposit2 = 1 / (SortedItems[index + 2].Distance);
                         }
                         else
                         {
-                            ind_1_1_1 = 0;
-                            ind_Pheromone_1_1_1 = 0;
+                            ind_3 = 0;
+                            ind_Pheromone_3 = 0;
                             ind_Deposit2 = 0;
                         }
                         if ((index + 3 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 3].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 3].Next_Node))
                         {
-                            ind_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
-                            ind_Pheromone_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
+                            ind_4 = (Math.Pow(1 / (SortedItems[index + 3].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 3].Arc]);
+                            ind_Pheromone_4 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 3].Arc, 0.0);
                             ind_Deposit3 = 1 / (SortedItems[index + 3].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1 = 0;
+                            ind_4 = 0;
+                            ind_Pheromone_4 = 0;
                             ind_Deposit3 = 0;
                         }
                         if ((index + 4 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 4].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 4].Next_Node))
                         {
-                            ind_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 4].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 4].Arc]);
-                            ind_Pheromone_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 4].Arc, 0.0);
+                            ind_5 = (Math.Pow(1 / (SortedItems[index + 4].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 4].Arc]);
+                            ind_Pheromone_5 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 4].Arc, 0.0);
                             ind_Deposit4 = 1 / (SortedItems[index + 4].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1_1 = 0;
+                            ind_5 = 0;
+                            ind_Pheromone_5 = 0;
                             ind_Deposit4 = 0;
                         }
                         if ((index + 5 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 5].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 5].Next_Node))
                         {
-                            ind_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 5].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 5].Arc]);
-                            ind_Pheromone_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 5].Arc, 0.0);
+                            ind_6 = (Math.Pow(1 / (SortedItems[index + 5].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 5].Arc]);
+                            ind_Pheromone_6 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 5].Arc, 0.0);
                             ind_Deposit5 = 1 / (SortedItems[index + 5].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1_1_1 = 0;
+                            ind_6 = 0;
+                            ind_Pheromone_6 = 0;
                             ind_Deposit5 = 0;
                         }
                         if ((index + 6 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 6].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 6].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 6].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 6].Arc]);
-                            ind_Pheromone_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 6].Arc, 0.0);
+                            ind_7 = (Math.Pow(1 / (SortedItems[index + 6].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 6].Arc]);
+                            ind_Pheromone_7 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 6].Arc, 0.0);
                             ind_Deposit6 = 1 / (SortedItems[index + 6].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1_1_1_1 = 0;
+                            ind_7 = 0;
+                            ind_Pheromone_7 = 0;
                             ind_Deposit6 = 0;
                         }
                         if ((index + 7 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 7].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 7].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 7].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 7].Arc]);
-                            ind_Pheromone_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 7].Arc, 0.0);
+                            ind_8 = (Math.Pow(1 / (SortedItems[index + 7].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 7].Arc]);
+                            ind_Pheromone_8 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 7].Arc, 0.0);
                             ind_Deposit7 = 1 / (SortedItems[index + 7].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1_1_1_1_1 = 0;
+                            ind_8 = 0;
+                            ind_Pheromone_8 = 0;
                             ind_Deposit7 = 0;
                         }
                         if ((index + 8 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 8].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 8].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 8].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 8].Arc]);
-                            ind_Pheromone_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 8].Arc, 0.0);
+                            ind_9 = (Math.Pow(1 / (SortedItems[index + 8].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 8].Arc]);
+                            ind_Pheromone_9 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 8].Arc, 0.0);
                             ind_Deposit8 = 1 / (SortedItems[index + 8].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1_1_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1_1_1_1_1_1 = 0;
+                            ind_9 = 0;
+                            ind_Pheromone_9 = 0;
                             ind_Deposit8 = 0;
                         }
                         if ((index + 9 < SortedItems.Count) && (SortedItems[index].Current_Node == SortedItems[index + 9].Current_Node) && !Nodes_Visited.Contains(SortedItems[index + 9].Next_Node))
                         {
-                            ind_1_1_1_1_1_1_1_1_1_1 = (Math.Pow(1 / (SortedItems[index + 9].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 9].Arc]);
-                            ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 9].Arc, 0.0);
+                            ind_10 = (Math.Pow(1 / (SortedItems[index + 9].Distance), beta) * LocalPheromoneDeposit[SortedItems[index + 9].Arc]);
+                            ind_Pheromone_10 = Arc_Deposit_ConcurrentDictionary.GetOrAdd(SortedItems[index + 9].Arc, 0.0);
                             ind_Deposit9 = 1 / (SortedItems[index + 9].Distance);
                         }
                         else
                         {
-                            ind_1_1_1_1_1_1_1_1_1_1 = 0;
-                            ind_Pheromone_1_1_1_1_1_1_1_1_1_1 = 0;
+                            ind_10 = 0;
+                            ind_Pheromone_10 = 0;
                             ind_Deposit9 = 0;
                         }
 
                         // As with four candidates, an all-zero sum turns every prob into NaN, and
                         // the first candidate is taken.
-                        double sum_1_1_1_1 = ind_1 + ind_1_1 + ind_1_1_1 + ind_1_1_1_1 + ind_1_1_1_1_1 + ind_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1_1 + ind_1_1_1_1_1_1_1_1_1_1;
-                        double prob1 = ind_1 / sum_1_1_1_1;
-                        double prob2 = ind_1_1 / sum_1_1_1_1;
-                        double prob3 = ind_1_1_1 / sum_1_1_1_1;
-                        double prob4 = ind_1_1_1_1 / sum_1_1_1_1;
-                        double prob5 = ind_1_1_1_1_1 / sum_1_1_1_1;
-                        double prob6 = ind_1_1_1_1_1_1 / sum_1_1_1_1;
-                        double prob7 = ind_1_1_1_1_1_1_1 / sum_1_1_1_1;
-                        double prob8 = ind_1_1_1_1_1_1_1_1 / sum_1_1_1_1;
-                        double prob9 = ind_1_1_1_1_1_1_1_1_1 / sum_1_1_1_1;
-                        double prob10 = ind_1_1_1_1_1_1_1_1_1_1 / sum_1_1_1_1;
+                        double ind_Sum = ind_1 + ind_2 + ind_3 + ind_4 + ind_5 + ind_6 + ind_7 + ind_8 + ind_9 + ind_10;
+                        double prob1 = ind_1 / ind_Sum;
+                        double prob2 = ind_2 / ind_Sum;
+                        double prob3 = ind_3 / ind_Sum;
+                        double prob4 = ind_4 / ind_Sum;
+                        double prob5 = ind_5 / ind_Sum;
+                        double prob6 = ind_6 / ind_Sum;
+                        double prob7 = ind_7 / ind_Sum;
+                        double prob8 = ind_8 / ind_Sum;
+                        double prob9 = ind_9 / ind_Sum;
+                        double prob10 = ind_10 / ind_Sum;
                         temp_Value = prob1;
                         if (prob2 > temp_Value) { temp_Value = prob2; }
                         if (prob3 > temp_Value) { temp_Value = prob3; }
@@ -671,7 +671,7 @@ namespace Swarm_Intelligence
 
                         // The earliest of any tied candidates wins. The length and jump follow
                         // the winner's row.
-                        if (prob1 == temp_Value || sum_1_1_1_1 == 0)
+                        if (prob1 == temp_Value || ind_Sum == 0)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit);
                             nodeIndex = SortedItems[index].Next_Node;
