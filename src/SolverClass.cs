@@ -173,7 +173,6 @@ namespace Swarm_Intelligence
                         double prob2 = ind_2 / ind_Sum;
                         double prob3 = ind_3 / ind_Sum;
                         double prob4 = ind_4 / ind_Sum;
-                        temp_Value = 0;
                         temp_Value = prob1;
                         if (prob2 > temp_Value) { temp_Value = prob2; }
                         if (prob3 > temp_Value) { temp_Value = prob3; }
@@ -251,10 +250,6 @@ namespace Swarm_Intelligence
             }
 
             Current_Tour_Length = firstfinalTour + sum;
-            // The key "Tour_length" must already exist, or the indexer throws. Its value is read
-            // once here, before the update.
-            temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
-
             // The new length is stored only if it is no longer than the stored value at the time
             // of the update, so a shorter length stored meanwhile by another ant is kept.
             Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
@@ -375,7 +370,6 @@ namespace Swarm_Intelligence
                         double prob2 = ind_2 / ind_Sum;
                         double prob3 = ind_3 / ind_Sum;
                         double prob4 = ind_4 / ind_Sum;
-                        temp_Value = 0;
                         temp_Value = prob1;
                         if (prob2 > temp_Value) { temp_Value = prob2; }
                         if (prob3 > temp_Value) { temp_Value = prob3; }
@@ -392,9 +386,6 @@ namespace Swarm_Intelligence
                             }
                             else
                             {
-                                // temp_Value is reused here as the stored deposit. This overwrites
-                                // the best score, which is harmless because continue follows.
-                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
                                 // Keeps the new 1/Distance only if it does not exceed the stored
                                 // value at the time of the update. A longer leg never replaces a
                                 // smaller stored deposit.
@@ -415,7 +406,6 @@ namespace Swarm_Intelligence
                             }
                             else
                             {
-                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
                                 Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit1, (k, v) => { if (ind_Deposit1 <= v) { return ind_Deposit1; } else { return v; } });
 
                             }
@@ -435,7 +425,6 @@ namespace Swarm_Intelligence
                             }
                             else
                             {
-                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
                                 Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit2, (k, v) => { if (ind_Deposit2 <= v) { return ind_Deposit2; } else { return v; } });
 
                             }
@@ -455,7 +444,6 @@ namespace Swarm_Intelligence
                             }
                             else
                             {
-                                temp_Value = Arc_Deposit_ConcurrentDictionary[arc];
                                 Arc_Deposit_ConcurrentDictionary.AddOrUpdate(arc, ind_Deposit3, (k, v) => { if (ind_Deposit3 <= v) { return ind_Deposit3; } else { return v; } });
 
                             }
@@ -486,7 +474,6 @@ namespace Swarm_Intelligence
             }
 
             Current_Tour_Length = firstfinalTour + sum;
-            temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
             Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
                   (k, v) => { if (Current_Tour_Length <= v) { return Current_Tour_Length; } else { return v; } });    //Update tour length
         }
@@ -781,9 +768,6 @@ namespace Swarm_Intelligence
             }
 
             Current_Tour_Length = firstfinalTour + sum;
-            // "Tour_length" must exist before the call, or the indexer throws.
-            temp_Value = Arc_Deposit_ConcurrentDictionary["Tour_length"];
-
             Arc_Deposit_ConcurrentDictionary.AddOrUpdate("Tour_length", Current_Tour_Length,
                   (k, v) => { if (Current_Tour_Length <= v) { return Current_Tour_Length; } else { return v; } });    //Update tour length
 
