@@ -96,7 +96,7 @@ namespace Swarm_Intelligence
             double ind_Deposit2 = 0;
             double ind_4 = 0, ind_Pheromone_4 = 0;
             double ind_Deposit3 = 0;
-            double temp_Value = 0;
+            double max_Prob = 0;
             double sum = 0;
             int nodeIndex = 0;
             double Current_Tour_Length = 0, firstfinalTour = 0;
@@ -173,14 +173,14 @@ namespace Swarm_Intelligence
                         double prob2 = ind_2 / ind_Sum;
                         double prob3 = ind_3 / ind_Sum;
                         double prob4 = ind_4 / ind_Sum;
-                        temp_Value = prob1;
-                        if (prob2 > temp_Value) { temp_Value = prob2; }
-                        if (prob3 > temp_Value) { temp_Value = prob3; }
-                        if (prob4 > temp_Value) { temp_Value = prob4; }
+                        max_Prob = prob1;
+                        if (prob2 > max_Prob) { max_Prob = prob2; }
+                        if (prob3 > max_Prob) { max_Prob = prob3; }
+                        if (prob4 > max_Prob) { max_Prob = prob4; }
 
                         // Ties go to the earliest candidate, because the tests run in order and
                         // each one ends with continue.
-                        if (prob1 == temp_Value || ind_Sum == 0)
+                        if (prob1 == max_Prob || ind_Sum == 0)
                         {
                             // The deposit goes on the winning candidate's arc: it starts at
                             // ind_Pheromone_1 if the key is new, and otherwise has 1/Distance
@@ -193,7 +193,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob2 == temp_Value)
+                        if (prob2 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 1].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit1);
                             index = index + 1; next = SortedItems[index].Next_Node;
@@ -202,7 +202,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob3 == temp_Value)
+                        if (prob3 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 2].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit2);
                             index = index + 2; next = SortedItems[index].Next_Node;
@@ -211,7 +211,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob4 == temp_Value)
+                        if (prob4 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 3].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit3);
                             index = index + 3; next = SortedItems[index].Next_Node;
@@ -310,7 +310,7 @@ namespace Swarm_Intelligence
             double ind_4 = 0;
             double ind_Deposit3 = 0;
 
-            double temp_Value = 0;
+            double max_Prob = 0;
             double sum = 0;
             int nodeIndex = 0;
 
@@ -370,12 +370,12 @@ namespace Swarm_Intelligence
                         double prob2 = ind_2 / ind_Sum;
                         double prob3 = ind_3 / ind_Sum;
                         double prob4 = ind_4 / ind_Sum;
-                        temp_Value = prob1;
-                        if (prob2 > temp_Value) { temp_Value = prob2; }
-                        if (prob3 > temp_Value) { temp_Value = prob3; }
-                        if (prob4 > temp_Value) { temp_Value = prob4; }
+                        max_Prob = prob1;
+                        if (prob2 > max_Prob) { max_Prob = prob2; }
+                        if (prob3 > max_Prob) { max_Prob = prob3; }
+                        if (prob4 > max_Prob) { max_Prob = prob4; }
 
-                        if (prob1 == temp_Value || ind_Sum == 0)
+                        if (prob1 == max_Prob || ind_Sum == 0)
                         {
                             arc = SortedItems[index].Arc;
                             // A stored zero means no deposit yet. TryUpdate replaces it only while
@@ -397,7 +397,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob2 == temp_Value)
+                        if (prob2 == max_Prob)
                         {
                             arc = SortedItems[index + 1].Arc;
                             if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
@@ -416,7 +416,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob3 == temp_Value)
+                        if (prob3 == max_Prob)
                         {
                             arc = SortedItems[index + 2].Arc;
                             if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
@@ -435,7 +435,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob4 == temp_Value)
+                        if (prob4 == max_Prob)
                         {
                             arc = SortedItems[index + 3].Arc;
                             if (Arc_Deposit_ConcurrentDictionary[arc] == 0)
@@ -498,7 +498,7 @@ namespace Swarm_Intelligence
             double ind_9 = 0, ind_Pheromone_9 = 0; double ind_Deposit8 = 0;
             double ind_10 = 0, ind_Pheromone_10 = 0; double ind_Deposit9 = 0;
 
-            double temp_Value = 0;
+            double max_Prob = 0;
             double sum = 0;
             int nodeIndex = 0;
 
@@ -645,20 +645,20 @@ namespace Swarm_Intelligence
                         double prob8 = ind_8 / ind_Sum;
                         double prob9 = ind_9 / ind_Sum;
                         double prob10 = ind_10 / ind_Sum;
-                        temp_Value = prob1;
-                        if (prob2 > temp_Value) { temp_Value = prob2; }
-                        if (prob3 > temp_Value) { temp_Value = prob3; }
-                        if (prob4 > temp_Value) { temp_Value = prob4; }
-                        if (prob5 > temp_Value) { temp_Value = prob5; }
-                        if (prob6 > temp_Value) { temp_Value = prob6; }
-                        if (prob7 > temp_Value) { temp_Value = prob7; }
-                        if (prob8 > temp_Value) { temp_Value = prob8; }
-                        if (prob9 > temp_Value) { temp_Value = prob9; }
-                        if (prob10 > temp_Value) { temp_Value = prob10; }
+                        max_Prob = prob1;
+                        if (prob2 > max_Prob) { max_Prob = prob2; }
+                        if (prob3 > max_Prob) { max_Prob = prob3; }
+                        if (prob4 > max_Prob) { max_Prob = prob4; }
+                        if (prob5 > max_Prob) { max_Prob = prob5; }
+                        if (prob6 > max_Prob) { max_Prob = prob6; }
+                        if (prob7 > max_Prob) { max_Prob = prob7; }
+                        if (prob8 > max_Prob) { max_Prob = prob8; }
+                        if (prob9 > max_Prob) { max_Prob = prob9; }
+                        if (prob10 > max_Prob) { max_Prob = prob10; }
 
                         // The earliest of any tied candidates wins. The length and jump follow
                         // the winner's row.
-                        if (prob1 == temp_Value || ind_Sum == 0)
+                        if (prob1 == max_Prob || ind_Sum == 0)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit);
                             nodeIndex = SortedItems[index].Next_Node;
@@ -666,7 +666,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob2 == temp_Value)
+                        if (prob2 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 1].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit1);
                             index = index + 1; next = SortedItems[index].Next_Node;
@@ -675,7 +675,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob3 == temp_Value)
+                        if (prob3 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 2].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit2);
                             index = index + 2; next = SortedItems[index].Next_Node;
@@ -684,7 +684,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob4 == temp_Value)
+                        if (prob4 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 3].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit3);
                             index = index + 3; next = SortedItems[index].Next_Node;
@@ -693,7 +693,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob5 == temp_Value)
+                        if (prob5 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 4].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit4);
                             index = index + 4; next = SortedItems[index].Next_Node;
@@ -702,7 +702,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob6 == temp_Value)
+                        if (prob6 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 5].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit5);
                             index = index + 5; next = SortedItems[index].Next_Node;
@@ -711,7 +711,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob7 == temp_Value)
+                        if (prob7 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 6].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit6);
                             index = index + 6; next = SortedItems[index].Next_Node;
@@ -720,7 +720,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob8 == temp_Value)
+                        if (prob8 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 7].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit7);
                             index = index + 7; next = SortedItems[index].Next_Node;
@@ -729,7 +729,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob9 == temp_Value)
+                        if (prob9 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 8].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit8);
                             index = index + 8; next = SortedItems[index].Next_Node;
@@ -738,7 +738,7 @@ namespace Swarm_Intelligence
                             index = SortedItems.FindIndex(x => x.Current_Node == next);
                             continue;
                         }
-                        if (prob10 == temp_Value)
+                        if (prob10 == max_Prob)
                         {
                             Arc_Deposit_ConcurrentDictionary.AddOrUpdate(SortedItems[index + 9].Arc, ind_Pheromone_1, (k, v) => v + ind_Deposit9);
                             index = index + 9; next = SortedItems[index].Next_Node;
